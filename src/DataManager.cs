@@ -27,6 +27,10 @@ public class DataManager : MonoBehaviour {
     static List<int> speed = new List<int>(){ 12, 15, 18, 21, 24, 27, 30, 33, 36, 39, 42, 45, 47, 50,53, 56, 59, 62, 65, 68 };
 	
 
+	void Awake(){
+		mySongs = JsonUtility.FromJson<SongList>(Resources.Load<TextAsset>("Songs").text).songs;
+	}
+
 	public static int GetMaxSongs(){
 		return MAX_SONGS;
 	}

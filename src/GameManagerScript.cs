@@ -13,7 +13,7 @@ public class GameManagerScript : MonoBehaviour
 
     public static GameManagerScript instance;
 
-	private bool touchAllowed;
+	public bool touchAllowed;
 
     public Sprite[] BgObjects;
 
