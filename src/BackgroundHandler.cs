@@ -35,9 +35,9 @@ public class BackgroundHandler : MonoBehaviour {
 
 	IEnumerator ChangeTintToNewColour(){
 
-		// Exact colour equality is the exit condition, so the loop runs until Lerp lands on the
-		// target.
-		while(!(bgSprite.color.Equals(colourToSet))){
+		// Lerp stalls a step or two short of the target in floats, so the loop ends when the colour
+		// is within Unity's tolerance of it.
+		while(bgSprite.color != colourToSet){
 
 			yield return new WaitForSeconds(0.5f);
 			// The lerp factor follows PingPong between 0 and 0.2, so each half-second step moves

@@ -225,4 +225,16 @@ public class GameTests {
 		Assert.Equal(68, DataManager.GetInitialSpeedForCurrentLevel());
 	}
 
+	[Fact]
+	public void TheBackgroundMovesFromColourToColour(){
+		GameScene scene = Open();
+		List<Color> colours = scene.background.GetComponent<BackgroundHandler>().colours;
+		var reached = new HashSet<int>();
+		for(int second = 0; second < 300; second++){
+			Engine.Run(1f);
+			reached.Add(colours.FindIndex(colour => colour == scene.background.color));
+		}
+		reached.Remove(-1);
+		Assert.True(reached.Count >= 2, "colours reached: " + reached.Count);
+	}
 }
