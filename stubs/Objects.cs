@@ -83,8 +83,6 @@ namespace UnityEngine {
 
 		/// <summary>The first component that is a T, subclasses and interfaces too.</summary>
 		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-
-		public bool CompareTag(string value) => tag == value;
 	}
 
 	public class Component : Object {
