@@ -50,7 +50,7 @@ public class GridManagerScript : MonoBehaviour {
     private float WidthUnit;
     private float lastY;
 	
-	public int noOfSquareInow;
+	public int noOfSquaresInRow;
 
     private float step = 0.2f;
 
@@ -135,7 +135,7 @@ public class GridManagerScript : MonoBehaviour {
 
 		
 		// Four columns per row. tempRowList and createRows assume this width.
-		noOfSquareInow = 4;
+		noOfSquaresInRow = 4;
 
         tempRowList = new GameObject[4];
 
@@ -150,17 +150,17 @@ public class GridManagerScript : MonoBehaviour {
     {
         if(gridList.Count == 0)
         {
-            return UnityEngine.Random.Range(0, noOfSquareInow);
+            return UnityEngine.Random.Range(0, noOfSquaresInRow);
 
         }
-        int index = UnityEngine.Random.Range(0, noOfSquareInow);
+        int index = UnityEngine.Random.Range(0, noOfSquaresInRow);
         if (index == prevIndex)
         {
             if (prevIndex > 0)
             {
                 index = prevIndex - 1;
             }
-            else if(prevIndex < noOfSquareInow -1)
+            else if(prevIndex < noOfSquaresInRow -1)
             {
                 index = prevIndex + 1;
             }
@@ -176,7 +176,7 @@ public class GridManagerScript : MonoBehaviour {
     {
         positionToMove.y = _startSpeed;
         incrementValue = _incrementValue;
-        string writtenString, tileLength;
+        string clipName, noteString;
         string[] splittedStrings;
         bool isLongTile = false;
         bool isMediumTile = false;
@@ -191,16 +191,16 @@ public class GridManagerScript : MonoBehaviour {
             comparingIndex = GetRandomIndex();
             prevIndex = comparingIndex;
             tempRowList = new GameObject[4];
-            for (int j=0;j<noOfSquareInow;j++)
+            for (int j=0;j<noOfSquaresInRow;j++)
             {
-                tileLength = currentSongDetails.sound[i].ToString();
-                splittedStrings = tileLength.Split(',');
-                writtenString = splittedStrings[0];
-                if (tileLength.Contains(",l"))
+                noteString = currentSongDetails.sound[i].ToString();
+                splittedStrings = noteString.Split(',');
+                clipName = splittedStrings[0];
+                if (noteString.Contains(",l"))
                 {
                     isLongTile = true;
                 }
-                else if (tileLength.Contains(",m"))
+                else if (noteString.Contains(",m"))
                 {
                     isMediumTile = true;
                 }
@@ -233,7 +233,7 @@ public class GridManagerScript : MonoBehaviour {
 					}
 
 					// The clip is loaded from Resources/Sound using the part before the comma.
-					tempBox.GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sound/"+ writtenString);
+					tempBox.GetComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sound/"+ clipName);
 					tempBox.GetComponent<RectangleScript>().gridManagerScriptRef = this;
                 }
                 else
@@ -316,7 +316,7 @@ public class GridManagerScript : MonoBehaviour {
             levelRef.GetComponent<ModeParentScript>().stopTimer();
             levelRef.GetComponent<ModeParentScript>().SaveProgress();
             GameManagerScript.instance.setTouchAllowedValue(false);
-            moveGridUpOnLeveFail(touchedObject);
+            moveGridUpOnLevelFail(touchedObject);
            
 
 			DataManager.isGameWin = false;
@@ -411,7 +411,7 @@ public class GridManagerScript : MonoBehaviour {
         lerpPosition = false;
     }
     
-	public void moveGridUpOnLeveFail(GameObject touchedObject){
+	public void moveGridUpOnLevelFail(GameObject touchedObject){
         
         lerpPosition = false;
 
@@ -436,7 +436,7 @@ public class GridManagerScript : MonoBehaviour {
 		objectOutOfScreen.GetComponent<Animator>().SetBool("PlayBlinkTransition", true);
 		levelRef.GetComponent<ModeParentScript>().stopTimer();
 		GameManagerScript.instance.setTouchAllowedValue(false);
-		moveGridUpOnLeveFail (objectOutOfScreen);
+		moveGridUpOnLevelFail (objectOutOfScreen);
 		DataManager.isGameWin = false;
 		levelRef.GetComponent<ModeParentScript> ().SaveProgress ();
 		Invoke ("GameOver", 2f);
