@@ -137,7 +137,7 @@ public class GridManagerScript : MonoBehaviour {
 		// Four columns per row. tempRowList and createRows assume this width.
 		noOfSquaresInRow = 4;
 
-        tempRowList = new GameObject[4];
+        tempRowList = new GameObject[noOfSquaresInRow];
 
         lastY = whiteTilePrefeb.GetComponent<RectTransform>().anchoredPosition.y;
 	}
@@ -190,7 +190,7 @@ public class GridManagerScript : MonoBehaviour {
             // The chosen column is stored at once so the next row avoids it.
             comparingIndex = GetRandomIndex();
             prevIndex = comparingIndex;
-            tempRowList = new GameObject[4];
+            tempRowList = new GameObject[noOfSquaresInRow];
             for (int j=0;j<noOfSquaresInRow;j++)
             {
                 noteString = currentSongDetails.sound[i].ToString();
