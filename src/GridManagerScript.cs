@@ -193,7 +193,7 @@ public class GridManagerScript : MonoBehaviour {
             tempRowList = new GameObject[noOfSquaresInRow];
             for (int j=0;j<noOfSquaresInRow;j++)
             {
-                noteString = currentSongDetails.sound[i].ToString();
+                noteString = currentSongDetails.sound[i];
                 splittedStrings = noteString.Split(',');
                 clipName = splittedStrings[0];
                 if (noteString.Contains(",l"))
@@ -504,8 +504,6 @@ public class GridManagerScript : MonoBehaviour {
 
     private void RearrangeTiles(int TargetRowId)
     {
-        float yValue;
-
         // Walks from the failed row down to the restart row and restores each dark tile's tag,
         // opacity and animator.
         for (int i = TargetRowId;i>= nextTouchRowId;i--)
@@ -544,8 +542,7 @@ public class GridManagerScript : MonoBehaviour {
                         // lines up at the bottom.
                         if (i == nextTouchRowId)
                         {
-                            yValue = -1 * tile.GetComponent<RectTransform>().anchoredPosition.y;
-                            targetPosition.y = yValue;
+                            targetPosition.y = -1 * tile.GetComponent<RectTransform>().anchoredPosition.y;
                         }
                     }
                 }

@@ -10,7 +10,7 @@ public class PreGamePlay : MonoBehaviour {
     private void Awake()
     {
         // Song numbers start at 1, and mySongs must already be filled before this runs.
-        musicTextRef.text = DataManager.mySongs[DataManager.GetCurrentSong() - 1].name.ToString();
+        musicTextRef.text = DataManager.mySongs[DataManager.GetCurrentSong() - 1].name;
         bestScoreTextRef.text = DataManager.GetHighScoreForSongNo(DataManager.GetCurrentSong()).ToString();
         
 	}
